@@ -84,7 +84,7 @@ namespace ModalCustomQuestion
             writer.WriteLine(@"<script type=""text/javascript"">");
             var modalSize = props.GetAttributeString(_Attributes_Model_Size);
             writer.WriteLine(@"$('#" + controlPrefix + "_openModal').on('click', function () {");
-            writer.WriteLine(@"var " + controlPrefix + @"_html = '<span id=""" + controlPrefix + @"_modalLoad""><h5>Loading...</h5><div class=progress><div class=""progress - bar progress - bar - striped active"" style=""width: 100 % ""></div></div></span>'+");
+            writer.WriteLine(@"var " + controlPrefix + @"_html = '<span id=""" + controlPrefix + @"_modalLoad""><h5>Loading...</h5><div class=progress><div class=""progress-bar progress-bar-striped active"" style=""width: 100%""></div></div></span>'+");
             writer.WriteLine(@"                         '<iframe id=""" + controlPrefix + "_iframe" + @"""" + @" class=""embed-responsive-item"" frameborder=0" + @" src=""" + JsStringEncode(WebUtility.HtmlEncode(FrameUrl(props.GetAttributeString(_Attributes_URL)))) + @"""" + @" style=""width:100%;height:75vh;display:block;""/>';");
             writer.WriteLine(@"var " + controlPrefix + @"_message = $(" + controlPrefix + @"_html)");
             writer.WriteLine(@"    .on('load', iframeReady);");
