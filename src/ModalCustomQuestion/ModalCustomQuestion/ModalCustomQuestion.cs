@@ -15,7 +15,7 @@ namespace ModalCustomQuestion
         public override ExtensionIdentity ExtensionIdentity { get; protected set; } = new ExtensionIdentity() { Id = new Guid("9175e5b5-e974-4958-85cd-4dba1fca553f"), Name = "Modal Question" };
 
         private Guid _Attributes_URL = new Guid("22572bba-7679-4b98-805a-213e662a883b");
-        private Guid _Attributes_Model_Size = new Guid("868aaa9d-da6b-47d9-86c1-1808005589a6");
+        private Guid _Attributes_Modal_Size = new Guid("868aaa9d-da6b-47d9-86c1-1808005589a6");
         private Guid _Attributes_Button_Text = new Guid("a439c14a-d074-4a17-86f4-23a2a0344409");
         private Guid _Attributes_Modal_Title = new Guid("60784d7d-1f83-4bc7-b180-6ada073d3d7b");
         private Guid _Outputs_Key = new Guid("a7adc054-1331-428f-a67a-dda50ce5081d");
@@ -38,7 +38,7 @@ namespace ModalCustomQuestion
                 },
                 new AvailableInput()
                 {
-                    Id = _Attributes_Model_Size,
+                    Id = _Attributes_Modal_Size,
                     Name = "Size sm|lg|xl",
                 },
                 new AvailableInput()
@@ -82,7 +82,7 @@ namespace ModalCustomQuestion
             writer.Write(@"<script type=""text/javascript"" src=""" + _bootboxPath + @"""></script>" + "\n");
 
             writer.WriteLine(@"<script type=""text/javascript"">");
-            var modalSize = props.GetAttributeString(_Attributes_Model_Size);
+            var modalSize = props.GetAttributeString(_Attributes_Modal_Size);
             writer.WriteLine(@"$('#" + controlPrefix + "_openModal').on('click', function () {");
             writer.WriteLine(@"var " + controlPrefix + @"_html = '<span id=""" + controlPrefix + @"_modalLoad""><h5>Loading...</h5><div class=progress><div class=""progress-bar progress-bar-striped active"" style=""width: 100%""></div></div></span>'+");
             writer.WriteLine(@"                         '<iframe id=""" + controlPrefix + "_iframe" + @"""" + @" class=""embed-responsive-item"" frameborder=0" + @" src=""" + JsStringEncode(WebUtility.HtmlEncode(FrameUrl(props.GetAttributeString(_Attributes_URL)))) + @"""" + @" style=""width:100%;height:75vh;display:block;""/>';");
